@@ -229,8 +229,7 @@ public class MorseDeviceController : MonoBehaviour
 
     public void ToggleState(bool onOff)
     {
-        var mouseState = Input.GetMouseButton(0);
-        if (mouseState != state)
+        if (onOff != state)
         {
             ToggleState();
         }
