@@ -266,6 +266,7 @@ public class MorseDeviceController : MonoBehaviour
     public void Clear()
     {
         input.Clear();
+        previousInputSize = 0;
     }
 
     public string GetInput()
