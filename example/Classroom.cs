@@ -74,20 +74,28 @@ public static class Classroom
             {
                 continue;
             }
-            ReInput.players.GetPlayer(player.playerId).Hold(words.Skip(1).ToArray());
-            var frames = Math.Round(double.Parse(words[0], CultureInfo.InvariantCulture) / Time.deltaTime);
-            for (var frame = 0; frame < frames; frame++)
+            Play(player.playerId, float.Parse(words[0], CultureInfo.InvariantCulture), words.Skip(1).ToArray(), () =>
             {
-                Engine.RunFrame();
                 Show(shown, "test paper", "\n" + round.test.testText.text);
                 Show(shown, "other student", Bubble(round.otherStudentBubbleObject, "asks question " + round.otherStudentBubbleText.text));
                 Show(shown, "morse bubble", Bubble(player.morseBubble, "shown") + " \"" + player.rawMorseText.text + "\" \"" + player.morseResult.text + "\""
                     + (player.morseResult.color.Equals(Color.green) ? " in green" : ""));
                 Show(shown, "win screen", Bubble(round.winScreen, "shown"));
                 Show(shown, "lose screen", Bubble(round.loseScreen, "shown"));
-            }
+            });
             Console.WriteLine(Now() + "teacher at " + round.teacher.transform.position + ", cheat sheet at " + player.cheatSheet.transform.position
                 + ", head at " + player.head.transform.position);
+        }
+    }
+
+    // Holds exactly these actions on the player's buttons and runs frames for that many seconds.
+    public static void Play(int playerId, float seconds, string[] held, Action afterFrame)
+    {
+        ReInput.players.GetPlayer(playerId).Hold(held);
+        for (var frame = 0; frame < Math.Round(seconds / Time.deltaTime); frame++)
+        {
+            Engine.RunFrame();
+            if (afterFrame != null) afterFrame.Invoke();
         }
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Rewired;
 using UnityEngine;
 using Xunit;
 
@@ -10,11 +9,7 @@ public class ClassroomTests
 {
     internal static void Play(float seconds, params string[] held)
     {
-        ReInput.players.GetPlayer(0).Hold(held);
-        for (var frame = 0; frame < Math.Round(seconds / Time.deltaTime); frame++)
-        {
-            Engine.RunFrame();
-        }
+        Classroom.Play(0, seconds, held, null);
     }
 
     internal static void Key(string morse, float pause)
