@@ -84,8 +84,7 @@ public class RoundController : MonoBehaviour
         {
             loseScreen.SetActive(true);
         }
-
-        if (questionsLeft.Count <= 0)
+        else if (questionsLeft.Count <= 0 && currentQuestion == -1)
         {
             winScreen.SetActive(true);
         }

@@ -200,16 +200,24 @@ public class ClassroomTests
     }
 
     [Fact]
-    public void TheWinScreenShowsOnceEveryQuestionHasBeenAsked()
+    public void TheWinScreenShowsOnceTheLastQuestionIsClosedAndNotWithTheLoseScreen()
     {
         var round = Classroom.Build();
-        round.test.questionCount = 2;
+        round.test.questionCount = 1;
         round.otherStudent.percentChance = 1f;
-        round.timeToAnswer = 0.5f;
-        Play(3f);
+        Play(1.6f);
+        Assert.True(round.otherStudentBubbleObject.activeSelf);
         Assert.False(round.winScreen.activeSelf);
-        Play(1f);
+        Key(Answer(round, true), 1.2f);
         Assert.True(round.winScreen.activeSelf);
         Assert.False(round.loseScreen.activeSelf);
+
+        round = Classroom.Build();
+        round.test.questionCount = 1;
+        round.otherStudent.percentChance = 1f;
+        round.maxStrikes = 1;
+        Play(6.6f);
+        Assert.True(round.loseScreen.activeSelf);
+        Assert.False(round.winScreen.activeSelf);
     }
 }
