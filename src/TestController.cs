@@ -46,7 +46,7 @@ public class TestController : MonoBehaviour
         var result = new int[questionCount];
         for (int i = 0; i < result.Length; i++)
         {
-            result[i] = random.Next(0, possibleAnswers.Length);
+            result[i] = testType == TestType.oneWordAnswers ? i : random.Next(0, possibleAnswers.Length);
         }
         return result;
     }
@@ -90,6 +90,7 @@ public class TestController : MonoBehaviour
             {
                 var answerIndex = random.Next(0, unselectedAnswers.Count);
                 result += unselectedAnswers[answerIndex];
+                possibleAnswers[i] = unselectedAnswers[answerIndex];
                 unselectedAnswers.RemoveAt(answerIndex);
             }
 

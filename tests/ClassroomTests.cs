@@ -134,6 +134,10 @@ public class ClassroomTests
         var shown = testType == TestController.TestType.trueOrFalse ? new[] { "E", "T" }
             : questions.SelectMany(question => question.Split('\n')[1].Split(' ')).Distinct().ToArray();
         Assert.Single(shown, answer => test.CompareAnswer(0, answer));
+        if (testType == TestController.TestType.oneWordAnswers)
+        {
+            Assert.All(Enumerable.Range(0, questions.Length), i => Assert.True(test.CompareAnswer(i, questions[i].Split('\n')[1])));
+        }
     }
 
     private static RoundController AskingRound()
