@@ -47,7 +47,7 @@ public class HeadMovementController : MonoBehaviour
         }
 
 		var y = Mathf.Clamp01(percent);
-		var rangeHeight = originalSize.y / 1 - cameraOrthoWorldSize.y / 1;
+		var rangeHeight = originalSize.y - cameraOrthoWorldSize.y;
 		transform.position = new Vector3(0f, (rangeHeight * y) - rangeHeight / 2f, - 10f) + targetPosition;
 	}
 
